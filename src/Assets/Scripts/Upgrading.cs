@@ -391,6 +391,7 @@ public class Upgrading : MonoBehaviour
         else if (UpgradeType == 2)
         {
             Movement.speed = Movement.speed + 0.25f;
+            FindObjectOfType<Movement>().techspeed = Movement.speed;
         }
         else if (UpgradeType == 3)
         {
@@ -453,6 +454,10 @@ public class Upgrading : MonoBehaviour
         if(UpgradeType == 4)
         {
             AttackController.DaggerCooldown = AttackController.DaggerCooldown - 0.3f;
+        }
+        if(UpgradeType == 5)
+        {
+            AttackController.DaggerDirection = AttackController.DaggerDirection + 1;
         }
     }
     public void UpgradeShot()
