@@ -99,7 +99,6 @@ namespace UnityEngine
         public GameObject gameObject;
         public Transform transform => gameObject.transform;
         public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
-        public bool CompareTag(string t) { return gameObject.CompareTag(t); }
     }
 
     public class Transform : Component
