@@ -168,7 +168,8 @@ namespace UnityEngine
         internal static List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
         internal static List<Coroutine> coroutines = new List<Coroutine>();
         internal static List<(GameObject obj, double at)> destroys = new List<(GameObject, double)>();
-        internal static double clock;
+        internal static double clock, fixedClock;
+        const float FixedStep = 0.02f;   // Unity's default fixed timestep
         internal static int frameCount;
 
         static IEnumerable<MonoBehaviour> Live()
@@ -187,10 +188,14 @@ namespace UnityEngine
                 b.started = true;
                 b.Send("Start");
             }
-            if (Time.timeScale > 0)
+            // FixedUpdate runs once per fixed step of game time that has passed, with deltaTime the step.
+            float frameTime = Time.deltaTime;
+            Time.deltaTime = FixedStep;
+            for (; fixedClock + FixedStep <= clock; fixedClock += FixedStep)
             {
                 foreach (MonoBehaviour b in Live()) { b.Send("FixedUpdate"); }
             }
+            Time.deltaTime = frameTime;
             foreach (MonoBehaviour b in Live()) { b.Send("Update"); }
             foreach (Coroutine c in coroutines.ToArray())
             {

@@ -93,6 +93,14 @@ public class JobTests
         Scenes.Do("wait 1.5");
         Assert.InRange(bar.sizeDelta.x, 44, 45);
         Assert.Equal(1, Count("DashParticles"));
+
+        // At 100 fps the physics step runs every other frame: Space in a frame without one still dashes.
+        Input.axes["Horizontal"] = 1;
+        Engine.Frame(0.02f);
+        before = Player().x;
+        Input.keysDown.Add(KeyCode.Space);
+        for (int i = 0; i < 30; i++) { Engine.Frame(0.01f); }
+        Assert.InRange(Player().x - before, 4.5, 5.5);
     }
 
     [Fact]

@@ -65,6 +65,7 @@ public class Movement : MonoBehaviour
     public float techspeed;
 
     private Vector3 movement;
+    private bool DashPressed;
 
     public static GameObject DamageAura;
 
@@ -122,6 +123,7 @@ public class Movement : MonoBehaviour
 
     void Update()
     {
+        DashPressed |= Input.GetKeyDown(KeyCode.Space) && Time.timeScale > 0;
     if (DamageAura != null)
         {
             DamageAura.GetComponent<SpriteRenderer>().color = aura;
@@ -160,6 +162,7 @@ public class Movement : MonoBehaviour
         {
             CharacterMove();
         }
+        DashPressed = false;
     }
 
     public static void Shuffle(int type)
@@ -495,7 +498,7 @@ public class Movement : MonoBehaviour
         float moveVertical = Input.GetAxis("Vertical");
 
         // Check if dash
-        if(Input.GetKeyDown(KeyCode.Space) && DoDash == false)
+        if((Input.GetKeyDown(KeyCode.Space) || DashPressed) && DoDash == false)
         {
             DoDash = true;
             techspeed = speed * DashSpeed;
