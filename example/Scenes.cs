@@ -150,8 +150,8 @@ public static class Scenes
             u.pause = pause;
         }
 
-        NdMapGenerator map = Obj("MapGenerator").AddComponent<NdMapGenerator>();
-        foreach (FieldInfo piece in typeof(NdMapGenerator).GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly).Where(f => f.FieldType == typeof(GameObject)))
+        MapGenerator map = Obj("MapGenerator").AddComponent<MapGenerator>();
+        foreach (FieldInfo piece in typeof(MapGenerator).GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly).Where(f => f.FieldType == typeof(GameObject)))
         {
             piece.SetValue(map, piece.Name == "player" ? player : Prefab(piece.Name));
         }

@@ -95,11 +95,11 @@ public class Movement : MonoBehaviour
         int random1 = Random.Range(-30, 30); int random2 = Random.Range(-12, 12);
         Vector3 rd = new Vector3(random1, random2, 0);
         gameObject.transform.position = rd;
-        NdMapGenerator.Decorations[random1 + NdMapGenerator.Dec_Eq, random2 + NdMapGenerator.Dec_Eq] = 1;
-        NdMapGenerator.Decorations[random1 + 1 + NdMapGenerator.Dec_Eq, random2 + NdMapGenerator.Dec_Eq] = 1;
-        NdMapGenerator.Decorations[random1 - 1 + NdMapGenerator.Dec_Eq, random2 + NdMapGenerator.Dec_Eq] = 1;
-        NdMapGenerator.Decorations[random1 + NdMapGenerator.Dec_Eq, random2 - 1 + NdMapGenerator.Dec_Eq] = 1;
-        NdMapGenerator.Decorations[random1 + NdMapGenerator.Dec_Eq, random2 + 1 + NdMapGenerator.Dec_Eq] = 1;
+        MapGenerator.Decorations[random1 + MapGenerator.DecorationsOffset, random2 + MapGenerator.DecorationsOffset] = 1;
+        MapGenerator.Decorations[random1 + 1 + MapGenerator.DecorationsOffset, random2 + MapGenerator.DecorationsOffset] = 1;
+        MapGenerator.Decorations[random1 - 1 + MapGenerator.DecorationsOffset, random2 + MapGenerator.DecorationsOffset] = 1;
+        MapGenerator.Decorations[random1 + MapGenerator.DecorationsOffset, random2 - 1 + MapGenerator.DecorationsOffset] = 1;
+        MapGenerator.Decorations[random1 + MapGenerator.DecorationsOffset, random2 + 1 + MapGenerator.DecorationsOffset] = 1;
 
         Rigidbody cRigidbody = GetComponent<Rigidbody>();
         if (cRigidbody != null)

@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-public class NdMapGenerator : MonoBehaviour{
+public class MapGenerator : MonoBehaviour{
   public GameObject mushroom1;
   public GameObject mushroom2;
   public GameObject mushroom3;
@@ -35,7 +35,7 @@ public class NdMapGenerator : MonoBehaviour{
   public int LastY;
 
   public static int [,] Decorations = new int[2005,2005];
-  public static int Dec_Eq = 1000;
+  public static int DecorationsOffset = 1000;
   
   private GameObject Ist;
   void Start(){
@@ -58,7 +58,7 @@ public class NdMapGenerator : MonoBehaviour{
     //Easter Eggs
     int x = UnityEngine.Random.Range(-200,200);
     int y = UnityEngine.Random.Range(-80,80);
-    while(Decorations[x+Dec_Eq,y+Dec_Eq] == 1 || (x < 150 && x > -150))
+    while(Decorations[x+DecorationsOffset,y+DecorationsOffset] == 1 || (x < 150 && x > -150))
     {
        x = UnityEngine.Random.Range(-200,200);
        y = UnityEngine.Random.Range(-80,80);
@@ -72,14 +72,14 @@ public class NdMapGenerator : MonoBehaviour{
       {
         int x = UnityEngine.Random.Range(-200,200);
         int y = UnityEngine.Random.Range(-80,80);
-        while(Decorations[x+Dec_Eq,y+Dec_Eq] == 1)
+        while(Decorations[x+DecorationsOffset,y+DecorationsOffset] == 1)
         {
            x = UnityEngine.Random.Range(-200,200);
            y = UnityEngine.Random.Range(-80,80);
         }
         Ist = Instantiate(apple, new Vector3(x,y,10), transform.rotation);
         RotateObj(Ist);
-        Decorations[x+Dec_Eq,y+Dec_Eq] = 1;
+        Decorations[x+DecorationsOffset,y+DecorationsOffset] = 1;
       }
   }
 
@@ -120,7 +120,7 @@ public class NdMapGenerator : MonoBehaviour{
           int x2 = UnityEngine.Random.Range(-200,200);
           int y2 = UnityEngine.Random.Range(-80,80);
           int r2 = UnityEngine.Random.Range(1,101);
-          while(Decorations[x2+Dec_Eq,y2+Dec_Eq] == 1)
+          while(Decorations[x2+DecorationsOffset,y2+DecorationsOffset] == 1)
           {
             x2 = UnityEngine.Random.Range(-200,200);
             y2 = UnityEngine.Random.Range(-80,80);
@@ -134,18 +134,18 @@ public class NdMapGenerator : MonoBehaviour{
             Ist = Instantiate(barrel, new Vector3(x2,y2, -0.5f), transform.rotation);
           }
           RotateObj(Ist);
-          Decorations[x2+Dec_Eq,y2+Dec_Eq] = 1;
-          Decorations[x2+1+Dec_Eq,y2+Dec_Eq] = 1;
-          Decorations[x2-1+Dec_Eq,y2+Dec_Eq] = 1;
-          Decorations[x2+Dec_Eq,y2-1+Dec_Eq] = 1;
-          Decorations[x2+Dec_Eq,y2+1+Dec_Eq] = 1;
+          Decorations[x2+DecorationsOffset,y2+DecorationsOffset] = 1;
+          Decorations[x2+1+DecorationsOffset,y2+DecorationsOffset] = 1;
+          Decorations[x2-1+DecorationsOffset,y2+DecorationsOffset] = 1;
+          Decorations[x2+DecorationsOffset,y2-1+DecorationsOffset] = 1;
+          Decorations[x2+DecorationsOffset,y2+1+DecorationsOffset] = 1;
         }
   }
   IEnumerator Regenerate()
   {
       int appleX= UnityEngine.Random.Range(-200,200);
       int appleY = UnityEngine.Random.Range(-80,80);
-      while(Decorations[appleX+Dec_Eq,appleY+Dec_Eq] == 1)
+      while(Decorations[appleX+DecorationsOffset,appleY+DecorationsOffset] == 1)
       {
         appleX= UnityEngine.Random.Range(-200,200);
         appleY = UnityEngine.Random.Range(-80,80);
@@ -168,7 +168,7 @@ public class NdMapGenerator : MonoBehaviour{
           int r2 = UnityEngine.Random.Range(1,101);
           int x2 = UnityEngine.Random.Range(-200,200);
           int y2 = UnityEngine.Random.Range(-80,80);
-          while(Decorations[x2+Dec_Eq,y2+Dec_Eq] == 1)
+          while(Decorations[x2+DecorationsOffset,y2+DecorationsOffset] == 1)
           {
             x2 = UnityEngine.Random.Range(-200,200);
             y2 = UnityEngine.Random.Range(-80,80);
@@ -178,7 +178,7 @@ public class NdMapGenerator : MonoBehaviour{
             int outx = UnityEngine.Random.Range(1,2);
             int outy = UnityEngine.Random.Range(1,2);
             int skip = 10;
-            while(Decorations[LastX+outx+Dec_Eq,LastY+outy+Dec_Eq] == 1)
+            while(Decorations[LastX+outx+DecorationsOffset,LastY+outy+DecorationsOffset] == 1)
             {
               outx = UnityEngine.Random.Range(1,2);
               outy = UnityEngine.Random.Range(1,2);
@@ -203,7 +203,7 @@ public class NdMapGenerator : MonoBehaviour{
                 Ist = Instantiate(mushroom3, new Vector3(LastX+outx,LastY+outy,10), transform.rotation);
               }
               RotateObj(Ist);
-              Decorations[LastX+outx+Dec_Eq,LastY+outy+Dec_Eq] = 1;
+              Decorations[LastX+outx+DecorationsOffset,LastY+outy+DecorationsOffset] = 1;
             }
           }
           else
@@ -221,7 +221,7 @@ public class NdMapGenerator : MonoBehaviour{
               Ist = Instantiate(mushroom3, new Vector3(x2,y2,10), transform.rotation);
             }
             RotateObj(Ist);
-            Decorations[x2+Dec_Eq,y2+Dec_Eq] = 1;
+            Decorations[x2+DecorationsOffset,y2+DecorationsOffset] = 1;
           }
           LastX = x2;
           LastY = y2;
@@ -236,7 +236,7 @@ public class NdMapGenerator : MonoBehaviour{
       int r2 = UnityEngine.Random.Range(1,101);
       int x2 = UnityEngine.Random.Range(-200,200);
       int y2 = UnityEngine.Random.Range(-80,80);
-      while(Decorations[x2+Dec_Eq,y2+Dec_Eq] == 1)
+      while(Decorations[x2+DecorationsOffset,y2+DecorationsOffset] == 1)
       {
         x2 = UnityEngine.Random.Range(-200,200);
         y2 = UnityEngine.Random.Range(-80,80);
@@ -257,13 +257,13 @@ public class NdMapGenerator : MonoBehaviour{
       {
         Ist = Instantiate(stone4, new Vector3(x2,y2, -0.5f), transform.rotation);
       }
-      Decorations[x2+Dec_Eq,y2+Dec_Eq] = 1;
+      Decorations[x2+DecorationsOffset,y2+DecorationsOffset] = 1;
       if(r2 > 30 && r2 <= 60)
         {
-          Decorations[x2+1+Dec_Eq,y2+Dec_Eq] = 1;
-          Decorations[x2-1+Dec_Eq,y2+Dec_Eq] = 1;
-          Decorations[x2+Dec_Eq,y2-1+Dec_Eq] = 1;
-          Decorations[x2+Dec_Eq,y2+1+Dec_Eq] = 1;
+          Decorations[x2+1+DecorationsOffset,y2+DecorationsOffset] = 1;
+          Decorations[x2-1+DecorationsOffset,y2+DecorationsOffset] = 1;
+          Decorations[x2+DecorationsOffset,y2-1+DecorationsOffset] = 1;
+          Decorations[x2+DecorationsOffset,y2+1+DecorationsOffset] = 1;
         }
     }
   }
@@ -281,7 +281,7 @@ public class NdMapGenerator : MonoBehaviour{
           r2 = UnityEngine.Random.Range(1,101);
           x2 = UnityEngine.Random.Range(-200,200);
           y2 = UnityEngine.Random.Range(-80,80);
-          while(Decorations[x2+Dec_Eq,y2+Dec_Eq] == 1)
+          while(Decorations[x2+DecorationsOffset,y2+DecorationsOffset] == 1)
           {
             x2 = UnityEngine.Random.Range(-200,200);
             y2 = UnityEngine.Random.Range(-80,80);
@@ -323,7 +323,7 @@ public class NdMapGenerator : MonoBehaviour{
             Ist = Instantiate(leaf2, new Vector3(x2,y2,10), transform.rotation);
           }
           RotateObj(Ist);
-          Decorations[x2+Dec_Eq,y2+Dec_Eq] = 1;
+          Decorations[x2+DecorationsOffset,y2+DecorationsOffset] = 1;
         }
   }
 }
