@@ -206,7 +206,7 @@ public class JobTests
     {
         if (FreshStart.Elsewhere(new object[] { night, lastGroup })) return;
         Battle();
-        DayNightCycleManager.time = !night;
+        DayNightCycleManager.IsDay = !night;
         Scenes.Do("wait 2");
         Assert.Equal("You have 30 seconds. Prepare!", Shown("WaveDisplay"));
         Scenes.Do("wait 26.4");

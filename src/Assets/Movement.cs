@@ -165,7 +165,7 @@ public class Movement : MonoBehaviour
         DashPressed = false;
     }
 
-    public static void Shuffle(int type)
+    public static void Shuffle(int card)
     {
         int category;
         int upgrade = 0;
@@ -182,8 +182,8 @@ public class Movement : MonoBehaviour
             }
             else
             {
-                float ord = (6-IconManager.AttackNumber)*12f;
-                if(gener <= 25 + ord)
+                float orbChance = (6-IconManager.AttackNumber)*12f;
+                if(gener <= 25 + orbChance)
                 {
                     category = 2;
                 }
@@ -376,17 +376,17 @@ public class Movement : MonoBehaviour
                 break;
             }
         }
-        if (type == 1)
+        if (card == 1)
         {
             UpgradeCategory1 = category;
             UpgradeType1 = upgrade;
         }
-        else if (type == 2)
+        else if (card == 2)
         {
             UpgradeCategory2 = category;
             UpgradeType2 = upgrade;
         }
-        else if (type == 3)
+        else if (card == 3)
         {
             UpgradeCategory3 = category;
             UpgradeType3 = upgrade;
@@ -661,8 +661,8 @@ public class Movement : MonoBehaviour
     {
         while (true)
         {
-            count = (1f / Time.unscaledDeltaTime);
-            FPSDisplay.SetText(decimal.Round((decimal)count, 0).ToString() + " fps", true);
+            fps = (1f / Time.unscaledDeltaTime);
+            FPSDisplay.SetText(decimal.Round((decimal)fps, 0).ToString() + " fps", true);
             yield return new WaitForSeconds(1);
         }
     }
@@ -678,6 +678,6 @@ public class Movement : MonoBehaviour
         }
     }
 
-    private float count;
+    private float fps;
 
 }

@@ -16,7 +16,7 @@ public class DayNightCycleManager : MonoBehaviour
     public float ca;
     public float ci;
     public float truei;
-    public static bool time = true;
+    public static bool IsDay = true;
 
     private void Update()
     {
@@ -62,17 +62,17 @@ public class DayNightCycleManager : MonoBehaviour
         while (true)
         {
             yield return new WaitForSeconds(EnemyManager.wavetimes * 8);
-            if (time == true)
+            if (IsDay == true)
             {
-                time = false;
+                IsDay = false;
                 DOTween.To(() => cg, x => cg = x, 0f, EnemyManager.wavetimes * 2);
                 DOTween.To(() => cb, x => cb = x, 0f, EnemyManager.wavetimes * 2);
                 DOTween.To(() => ca, x => ca = x, 0f, EnemyManager.wavetimes * 3.2f);
                 DOTween.To(() => ci, x => ci = x, 3f, EnemyManager.wavetimes * 1.5f);
             }
-            else if (time == false)
+            else if (IsDay == false)
             {
-                time = true;
+                IsDay = true;
                 DOTween.To(() => cg, x => cg = x, 1f, EnemyManager.wavetimes * 2);
                 DOTween.To(() => cb, x => cb = x, 1f, EnemyManager.wavetimes * 2);
                 DOTween.To(() => ca, x => ca = x, 1f, EnemyManager.wavetimes * 3.2f);
@@ -87,7 +87,7 @@ public class DayNightCycleManager : MonoBehaviour
         while (true)
         {
             yield return new WaitForSeconds(EnemyManager.wavetimes * 9);
-            if (time == false)
+            if (IsDay == false)
             {
                 DOTween.To(() => truei, x => truei = x, 0.1f, EnemyManager.wavetimes * 2);
             }

@@ -102,12 +102,12 @@ public class EnemyManager : MonoBehaviour
             StartCoroutine(FlickWaves());
             DidTutorialEnd = true;
             addtime += wavetimes;
-            StartCoroutine(Wave1());
+            StartCoroutine(SpawnWave());
         }
     }
 
 
-    IEnumerator Wave1()
+    IEnumerator SpawnWave()
     {
         waves++;
         GameObject ist = Instantiate(tofu, EnemyPos(), player.transform.rotation);
@@ -136,7 +136,7 @@ public class EnemyManager : MonoBehaviour
 
         yield return new WaitForSeconds(2.5f);
         int final = UnityEngine.Random.Range(3,5);
-        if (DayNightCycleManager.time == false) { final = final * 2; }
+        if (DayNightCycleManager.IsDay == false) { final = final * 2; }
         for (int i = 1; i < Mathf.Min(60 + final, curr + waves + final); i++)
         {
             

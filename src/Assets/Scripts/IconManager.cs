@@ -60,24 +60,24 @@ public class IconManager : MonoBehaviour
 
     public void SetDisplayIcons()
     {
-        int n = Upgrading.upg[2, 1] + Upgrading.upg[2, 2] + Upgrading.upg[2, 3] + Upgrading.upg[2, 4] + 1;
-        int m = Upgrading.upg[3, 1] + Upgrading.upg[3, 2] + Upgrading.upg[3, 3] + Upgrading.upg[3, 4] + Upgrading.upg[3, 5];
-        int v = Upgrading.upg[4, 1] + Upgrading.upg[4, 2] + Upgrading.upg[4, 3] + Upgrading.upg[4, 4] + Upgrading.upg[4, 5];
-        int l = Upgrading.upg[5, 1] + Upgrading.upg[5, 2] + Upgrading.upg[5, 3] + Upgrading.upg[5, 4];
-        int r = Upgrading.upg[7, 1] + Upgrading.upg[7, 2] + Upgrading.upg[7, 3] + Upgrading.upg[7, 4];
-        int t = Upgrading.upg[8, 1] + Upgrading.upg[8, 2] + Upgrading.upg[8, 3] + Upgrading.upg[8, 4] + Upgrading.upg[8, 5];
+        int orbLevel = Upgrading.upg[2, 1] + Upgrading.upg[2, 2] + Upgrading.upg[2, 3] + Upgrading.upg[2, 4] + 1;
+        int daggerLevel = Upgrading.upg[3, 1] + Upgrading.upg[3, 2] + Upgrading.upg[3, 3] + Upgrading.upg[3, 4] + Upgrading.upg[3, 5];
+        int shotLevel = Upgrading.upg[4, 1] + Upgrading.upg[4, 2] + Upgrading.upg[4, 3] + Upgrading.upg[4, 4] + Upgrading.upg[4, 5];
+        int lavaRainLevel = Upgrading.upg[5, 1] + Upgrading.upg[5, 2] + Upgrading.upg[5, 3] + Upgrading.upg[5, 4];
+        int fireRingLevel = Upgrading.upg[7, 1] + Upgrading.upg[7, 2] + Upgrading.upg[7, 3] + Upgrading.upg[7, 4];
+        int candyBombLevel = Upgrading.upg[8, 1] + Upgrading.upg[8, 2] + Upgrading.upg[8, 3] + Upgrading.upg[8, 4] + Upgrading.upg[8, 5];
 
-        if (m == 1 && DaggerIcon.activeSelf == false) { LoadIcon(DaggerIcon); }
-        if (v == 1 && ShotIcon.activeSelf == false) { LoadIcon(ShotIcon); }
-        if (l == 1 && LavaRainIcon.activeSelf == false) { LoadIcon(LavaRainIcon); }
-        if (r == 1 && FireRingIcon.activeSelf == false) { LoadIcon(FireRingIcon); }
-        if (t == 1 && CandyBombIcon.activeSelf == false) { LoadIcon(CandyBombIcon); }
+        if (daggerLevel == 1 && DaggerIcon.activeSelf == false) { LoadIcon(DaggerIcon); }
+        if (shotLevel == 1 && ShotIcon.activeSelf == false) { LoadIcon(ShotIcon); }
+        if (lavaRainLevel == 1 && LavaRainIcon.activeSelf == false) { LoadIcon(LavaRainIcon); }
+        if (fireRingLevel == 1 && FireRingIcon.activeSelf == false) { LoadIcon(FireRingIcon); }
+        if (candyBombLevel == 1 && CandyBombIcon.activeSelf == false) { LoadIcon(CandyBombIcon); }
             
-        OrbText.SetText(n.ToString());
-        DaggerText.SetText(m.ToString());
-        ShotText.SetText(v.ToString());
-        LavaRainText.SetText(l.ToString());
-        FireRingText.SetText(r.ToString());
-        CandyBombText.SetText(t.ToString());
+        OrbText.SetText(orbLevel.ToString());
+        DaggerText.SetText(daggerLevel.ToString());
+        ShotText.SetText(shotLevel.ToString());
+        LavaRainText.SetText(lavaRainLevel.ToString());
+        FireRingText.SetText(fireRingLevel.ToString());
+        CandyBombText.SetText(candyBombLevel.ToString());
     }
 }
