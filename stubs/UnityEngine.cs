@@ -12,8 +12,6 @@ namespace UnityEngine
 {
     public class SerializeFieldAttribute : Attribute { }
 
-    public class GraphicsBuffer { }
-
     public class Object
     {
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
@@ -312,11 +310,6 @@ namespace UnityEngine
     public class RectTransform : Component
     {
         public Vector2 sizeDelta;
-    }
-
-    public class Camera : Component
-    {
-        public static Camera main;
     }
 
     public enum CollisionDetectionMode { Discrete, Continuous }

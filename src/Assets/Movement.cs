@@ -93,8 +93,7 @@ public class Movement : MonoBehaviour
         StartCoroutine(RegenHealth());
 
         int random1 = Random.Range(-30, 30); int random2 = Random.Range(-12, 12);
-        Vector3 rd = new Vector3(random1, random2, 0);
-        gameObject.transform.position = rd;
+        gameObject.transform.position = new Vector3(random1, random2, 0);
         MapGenerator.Decorations[random1 + MapGenerator.DecorationsOffset, random2 + MapGenerator.DecorationsOffset] = 1;
         MapGenerator.Decorations[random1 + 1 + MapGenerator.DecorationsOffset, random2 + MapGenerator.DecorationsOffset] = 1;
         MapGenerator.Decorations[random1 - 1 + MapGenerator.DecorationsOffset, random2 + MapGenerator.DecorationsOffset] = 1;
@@ -469,10 +468,8 @@ public class Movement : MonoBehaviour
             , true);
 
         XpDisplay.SetText("Xp: " + xpcount.ToString() + "/" + LevelThreshold.ToString(), true);
-        string health_txt = health.ToString();
-        HpDisplay.SetText(health_txt, true);
-        string levels = LevelCounter.ToString();
-        LevelDisplay.SetText(levels, true);
+        HpDisplay.SetText(health.ToString(), true);
+        LevelDisplay.SetText(LevelCounter.ToString(), true);
         if(LevelCounter >= 1000)
         {
             LevelDisplay.fontSize = 15f;
@@ -575,11 +572,11 @@ public class Movement : MonoBehaviour
     void DisplayBars()
     {
         Vector3 temp = XpFill.transform.localScale;
-        temp.x = (float)(System.Math.Min(1, xpcount / LevelThreshold))*XPScale.x;
+        temp.x = System.Math.Min(1, xpcount / LevelThreshold)*XPScale.x;
         XpFill.transform.localScale = temp;
 
         Vector3 thealth = HpBarfill.transform.localScale;
-        thealth.x = (float)(System.Math.Min(1, health/maxhealth))*HPScale.x;
+        thealth.x = System.Math.Min(1, health/maxhealth)*HPScale.x;
         HpBarfill.transform.localScale = thealth;
     }
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using DG.Tweening;
-using static TimeManager;
 
 public class DayNightCycleManager : MonoBehaviour
 {
@@ -43,7 +42,6 @@ public class DayNightCycleManager : MonoBehaviour
 
     public IEnumerator MoveSun()
     {
-        Camera mcamera = Camera.main;
         sun.transform.DOMoveY(300, EnemyManager.wavetimes*5);
         sun.transform.DOMoveX(0, EnemyManager.wavetimes*5);
         yield return new WaitForSeconds(EnemyManager.wavetimes * 5);

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using static UnityEngine.GraphicsBuffer;
 using UnityEngine.UI;
 using UnityEngine.Rendering;
 using TMPro;
@@ -156,8 +155,6 @@ public class EnemyManager : MonoBehaviour
 
     Vector3 EnemyPos()
     {
-        var trig = player.transform.position;
-        var pos = player.transform.position;
         float z1; float z2;
         Vector3 EnemyPosition = new Vector3(player.transform.position.x, player.transform.position.y, 0);
         while (Vector3.Distance(player.transform.position, EnemyPosition) < 25)

@@ -30,7 +30,7 @@ public class LoadManager : MonoBehaviour
             float time = UnityEngine.Random.Range(0.19f, 0.21f);
             yield return new WaitForSeconds(time);
             Loading.SetText("Loading..");
-            time = time = UnityEngine.Random.Range(0.19f, 0.21f);
+            time = UnityEngine.Random.Range(0.19f, 0.21f);
             yield return new WaitForSeconds(time);
             Loading.SetText("Loading...");
             time = UnityEngine.Random.Range(0.19f, 0.21f);
